@@ -156,9 +156,8 @@ namespace Spider
 			String hotelName = HotSpiderSettings.hotelName;
 			String bookingChannel = HotSpiderSettings.bookingChannel;
 
-			// Neither the room candidate list nor the HotelRef code comes from the settings; they
-			// are literal text in the template. Querying other rooms or another hotel therefore
-			// means editing this string.
+			// The room candidate list does not come from the settings; it is literal text in the
+			// template. Querying other rooms therefore means editing this string.
 			String rq =
 
 			@"<OTA_HotelInvCountRQ PrimaryLangID=""en"" TimeStamp=""" + HotelInterfaceTools.TimeStamp() + @"""
@@ -183,7 +182,7 @@ namespace Spider
                 <RoomTypeCandidate RoomID=""16169"" />
                 <RoomTypeCandidate RoomID=""16170"" />           
             </RoomTypeCandidates>
-            <HotelRef HotelCode=""2582"" />
+            <HotelRef HotelCode=""" + hotelCode + @""" />
         </HotelInvCountRequest>
     </HotelInvCountRequests>
 </OTA_HotelInvCountRQ>";

@@ -1,0 +1,6 @@
+namespace Spider {
+    using System.Windows.Forms;
+
+    internal class Form1 : Form {
+    }
+}
