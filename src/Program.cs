@@ -125,7 +125,7 @@ namespace Spider {
                         {
                             HotelInterfaceTools.WriteLog("Zimmer wurden erfolgreich gesperrt.");
                         }
-                        File.Delete(invLockPath);
+                        if (sendSucc) File.Delete(invLockPath);
                     }
                 }
 
@@ -184,7 +184,7 @@ namespace Spider {
                         {
                             HotelInterfaceTools.WriteLog("Kontingente wurden erfolgreich aktualisiert.");
                         }
-                        File.Delete(invPath);
+                        if (sendSucc) File.Delete(invPath);
                     }
                 }
 
@@ -246,7 +246,7 @@ namespace Spider {
                         {
                             HotelInterfaceTools.WriteLog("Preise wurden erfolgreich aktualisiert.");
                         }
-                        File.Delete(ratePath);
+                        if (sendSucc) File.Delete(ratePath);
                     }
                 }
 
@@ -303,7 +303,7 @@ namespace Spider {
                         {
                             HotelInterfaceTools.WriteLog("Einschränkungen wurden erfolgreich aktualisiert.");
                         }
-                        File.Delete(restPath);
+                        if (sendSucc) File.Delete(restPath);
                     }
                 }
             }

@@ -124,7 +124,7 @@ namespace Spider
            Target=""Production"" Version=""1.000""
            xmlns=""http://www.opentravel.org/OTA/2003/05""
            xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" 
-           xsi:schemaLocation=""http://www.opentravel.org/OTA/2003/05 OTA_HotelRatePlanNotifRQ.xsd"">
+           xsi:schemaLocation=""http://www.opentravel.org/OTA/2003/05 OTA_HotelBookingRuleNotifRQ.xsd"">
            <POS>
                <Source>
                    <RequestorID ID=""" + requestorID + @""" MessagePassword=""" + messagePassword + @""" ID_Context=""" + id_context + @""">
@@ -212,7 +212,7 @@ namespace Spider
     Target=""Production"" Version=""2.000""
     xmlns=""http://www.opentravel.org/OTA/2003/05""
     xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" 
-    xsi:schemaLocation=""http://www.opentravel.org/OTA/2003/05 OTA_HotelBookingRuleNotifRQ.xsd"">
+    xsi:schemaLocation=""http://www.opentravel.org/OTA/2003/05 OTA_ReadRQ.xsd"">
     <POS>
         <Source>
             <RequestorID ID=""" + requestorID + @""" MessagePassword=""" + messagePassword + @""" ID_Context=""" + id_context + @""">
@@ -294,7 +294,7 @@ namespace Spider
     Target=""Production"" Version=""1.000""
     xmlns=""http://www.opentravel.org/OTA/2003/05""
     xmlns:xsi=""http://www.w3.org/2001/XMLSchema-instance"" 
-    xsi:schemaLocation=""http://www.opentravel.org/OTA/2003/05 OTA_HotelDescriptiveInfoRQ.xsd"">
+    xsi:schemaLocation=""http://www.opentravel.org/OTA/2003/05 OTA_HotelRatePlanRQ.xsd"">
     <POS>
         <Source>
             <RequestorID ID=""" + requestorID + @""" MessagePassword=""" + messagePassword + @""" ID_Context=""" + id_context + @""">

@@ -101,12 +101,13 @@ namespace Spider.Tests {
                 run.StartServer("secret");
                 run.WriteConfig("localhost", "wrong");
                 File.WriteAllText(run.Folder + "LOG/avail_S.csv", Export);
-                File.WriteAllText(run.Folder + "LOG/room_U.dat", "");
+                foreach (string switchFile in new[] { "roomlock_U.dat", "room_U.dat", "price_U.dat", "restrict_U.dat" })
+                    File.WriteAllText(run.Folder + "LOG/" + switchFile, "");
                 run.Run();
                 string server = run.StopServer();
 
-                Assert.Equal(new[] { "Hotel-Spider - Fehlermeldung!", "Hotel-Spider", "Hotel-Spider" }, run.Boxes);
-                Assert.Single(Regex.Matches(server, "OTA_HotelInvCountNotifRQ: Authentication failed"));
+                Assert.Equal(Enumerable.Repeat("Hotel-Spider - Fehlermeldung!", 4).Concat(Enumerable.Repeat("Hotel-Spider", 5)), run.Boxes);
+                Assert.Equal(2, Regex.Matches(server, "OTA_HotelInvCountNotifRQ: Authentication failed").Count);
                 Assert.DoesNotContain("Success", server);
                 string log = run.Log("spider.Log");
                 Assert.Contains("Ein Problem beim: 1. XML-Request ist aufgetreten. Nicht gesendet: DZ;16167;6;2;OPEN;22.12.2026", log);
@@ -114,6 +115,14 @@ namespace Spider.Tests {
                 Assert.DoesNotContain("Kontingente wurden erfolgreich aktualisiert.", log);
                 Assert.True(File.Exists(run.Folder + "ifc/xml/Spider_Inv.xml_2.xml"));
                 Assert.False(File.Exists(run.Folder + "LOG/Rooms.Log"));
+                Assert.Equal(4, Directory.GetFiles(run.Folder + "LOG", "*_U.dat").Length);
+
+                // The switch files stay, so the next start, with the right password, sends what was refused.
+                run.StartServer("secret");
+                run.WriteConfig("localhost", "secret");
+                run.Run();
+                Assert.Contains("OTA_HotelBookingRuleNotifRQ: Success", run.StopServer());
+                Assert.Empty(Directory.GetFiles(run.Folder + "LOG", "*_U.dat"));
             }
         }
     }
