@@ -62,15 +62,19 @@ namespace Spider.Tests {
             }
         }
 
+        private static void WriteExportAndAllSwitchFiles(SpiderRun run) {
+            File.WriteAllText(run.Folder + "LOG/avail_S.csv", Export);
+            foreach (string switchFile in new[] { "roomlock_U.dat", "room_U.dat", "price_U.dat", "restrict_U.dat" })
+                File.WriteAllText(run.Folder + "LOG/" + switchFile, "");
+        }
+
         [Fact]
         public void SendsLocksInventoryRatesAndRestrictions() {
             using (SpiderRun run = new SpiderRun())
             {
                 run.StartServer("secret");
                 run.WriteConfig("localhost", "secret");
-                File.WriteAllText(run.Folder + "LOG/avail_S.csv", Export);
-                foreach (string switchFile in new[] { "roomlock_U.dat", "room_U.dat", "price_U.dat", "restrict_U.dat" })
-                    File.WriteAllText(run.Folder + "LOG/" + switchFile, "");
+                WriteExportAndAllSwitchFiles(run);
                 run.Run();
                 string server = run.StopServer();
 
@@ -100,9 +104,7 @@ namespace Spider.Tests {
             {
                 run.StartServer("secret");
                 run.WriteConfig("localhost", "wrong");
-                File.WriteAllText(run.Folder + "LOG/avail_S.csv", Export);
-                foreach (string switchFile in new[] { "roomlock_U.dat", "room_U.dat", "price_U.dat", "restrict_U.dat" })
-                    File.WriteAllText(run.Folder + "LOG/" + switchFile, "");
+                WriteExportAndAllSwitchFiles(run);
                 run.Run();
                 string server = run.StopServer();
 
