@@ -37,10 +37,10 @@ namespace Spider.Tests {
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             server = Process.Start(new ProcessStartInfo("mono", "OtaServer.exe " + port + " SPIDER " + messagePassword) { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardOutput = true });
-            server.OutputDataReceived += (sender, line) => { if (line.Data != null) ServerOutput.Add(line.Data); };
+            server.OutputDataReceived += (sender, line) => { if (line.Data != null) lock (ServerOutput) ServerOutput.Add(line.Data); };
             server.BeginOutputReadLine();
             SpiderUrl = "http://localhost:" + port;
-            for (int wait = 0; wait < 100 && !ServerOutput.Any(); wait++)
+            for (int wait = 0; wait < 100 && ServerOutput.Count == 0; wait++)
                 Thread.Sleep(100);
         }
 
@@ -81,7 +81,8 @@ namespace Spider.Tests {
         public string StopServer() {
             server.Kill();
             server.WaitForExit();
-            return string.Join("\n", ServerOutput);
+            lock (ServerOutput)
+                return string.Join("\n", ServerOutput);
         }
 
         public void Dispose() {
