@@ -7,7 +7,7 @@ namespace Spider {
     internal static class Program {
         [STAThread]
         private static void Main() {
-            if (!File.Exists((Application.StartupPath + @"\spider.config")))
+            if (!File.Exists(Application.StartupPath + @"\spider.config"))
             {
                 MessageBox.Show("Die Datei 'spider.config' wurde nicht gefunden. Updates konnten nicht gesendet werden. Bitte wenden sie sich an den Support.", "Hotel-Spider - Fehlermeldung!");
                 HotelInterfaceTools.CloseApplication();
@@ -60,9 +60,9 @@ namespace Spider {
                 }
             }
 
-            if (File.Exists(@avail_sDBF) || File.Exists(@avail_sCSV)) // check for HoRes info
+            if (File.Exists(avail_sDBF) || File.Exists(avail_sCSV)) // check for HoRes info
             {
-                if (File.Exists(@avail_sCSV)) // check for HoRes availability
+                if (File.Exists(avail_sCSV)) // check for HoRes availability
                 {
                     string readCsv = File.ReadAllText(avail_sCSV);
                     readCsv = HotSpiderSettings.avail_s + Environment.NewLine + readCsv;
