@@ -124,8 +124,8 @@ namespace Spider {
                         if (sendSucc)
                         {
                             HotelInterfaceTools.WriteLog("Zimmer wurden erfolgreich gesperrt.");
+                            File.Delete(invLockPath);
                         }
-                        if (sendSucc) File.Delete(invLockPath);
                     }
                 }
 
@@ -183,8 +183,8 @@ namespace Spider {
                         if (sendSucc)
                         {
                             HotelInterfaceTools.WriteLog("Kontingente wurden erfolgreich aktualisiert.");
+                            File.Delete(invPath);
                         }
-                        if (sendSucc) File.Delete(invPath);
                     }
                 }
 
@@ -245,8 +245,8 @@ namespace Spider {
                         if (sendSucc)
                         {
                             HotelInterfaceTools.WriteLog("Preise wurden erfolgreich aktualisiert.");
+                            File.Delete(ratePath);
                         }
-                        if (sendSucc) File.Delete(ratePath);
                     }
                 }
 
@@ -302,8 +302,8 @@ namespace Spider {
                         if (sendSucc)
                         {
                             HotelInterfaceTools.WriteLog("Einschränkungen wurden erfolgreich aktualisiert.");
+                            File.Delete(restPath);
                         }
-                        if (sendSucc) File.Delete(restPath);
                     }
                 }
             }
