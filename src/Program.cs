@@ -98,9 +98,9 @@ namespace Spider {
                         while (File.Exists(HotSpiderSettings.ifcPath + @"xml\Spider_Lock.xml_" + i + ".xml") & sendSucc)
                         {
                             data = SpiderRQ.HotelInvCountNotifRQString(HotSpiderSettings.ifcPath + @"\xml\Spider_Lock.xml_" + i + ".xml");
-                            string restResult = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelInvCountNotif.php");
+                            string response = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelInvCountNotif.php");
 
-                            if (HotelInterfaceTools.RSSuccess(restResult).Equals("Success"))
+                            if (HotelInterfaceTools.RSSuccess(response).Equals("Success"))
                             {
                                 lockInvSucc = true;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Lock.xml_" + i + ".xml");
@@ -114,7 +114,7 @@ namespace Spider {
                                 sendSucc = false;
                                 updateDataSucc = false;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Lock.xml_" + i + ".xml");
-                                HotelInterfaceTools.WriteLog(restResult, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
+                                HotelInterfaceTools.WriteLog(response, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
 
                                 MessageBox.Show("Ein Problem beim Senden einer Nachricht ist aufgetreten. Versuchen sie es bitte zu einem späteren Zeitpunkt erneut. Wenn der Fehler weiterhin auftritt, dann wenden sie sich bitte an den Support. Folgende Aktualisierung war nicht erfolgreich: " + HotelInterfaceTools.XmlToCSV(tmp), "Hotel-Spider - Fehlermeldung!");
                             }
@@ -157,9 +157,9 @@ namespace Spider {
                         while (File.Exists(HotSpiderSettings.ifcPath + @"xml\Spider_Inv.xml_" + i + ".xml") & sendSucc)
                         {
                             data = SpiderRQ.HotelInvCountNotifRQString(HotSpiderSettings.ifcPath + @"\xml\Spider_Inv.xml_" + i + ".xml");
-                            string restResult = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelInvCountNotif.php");
+                            string response = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelInvCountNotif.php");
 
-                            if (HotelInterfaceTools.RSSuccess(restResult).Equals("Success"))
+                            if (HotelInterfaceTools.RSSuccess(response).Equals("Success"))
                             {
                                 invSucc = true;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Inv.xml_" + i + ".xml");
@@ -173,7 +173,7 @@ namespace Spider {
                                 sendSucc = false;
                                 updateDataSucc = false;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Inv.xml_" + i + ".xml");
-                                HotelInterfaceTools.WriteLog(restResult, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
+                                HotelInterfaceTools.WriteLog(response, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
 
                                 MessageBox.Show("Ein Problem beim Senden einer Nachricht ist aufgetreten. Versuchen sie es bitte zu einem späteren Zeitpunkt erneut. Wenn der Fehler weiterhin auftritt, dann wenden sie sich bitte an den Support. Folgende Aktualisierung war nicht erfolgreich: " + HotelInterfaceTools.XmlToCSV(tmp), "Hotel-Spider - Fehlermeldung!");
                             }
@@ -219,9 +219,9 @@ namespace Spider {
                         while (File.Exists(HotSpiderSettings.ifcPath + @"xml\Spider_Rate.xml_" + i + ".xml") & sendSucc)
                         {
                             data = SpiderRQ.HotelRatePlanNotifRQString(HotSpiderSettings.ifcPath + @"\xml\Spider_Rate.xml_" + i + ".xml");
-                            string restResult = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelRatePlanNotif.php");
+                            string response = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelRatePlanNotif.php");
 
-                            if (HotelInterfaceTools.RSSuccess(restResult).Equals("Success"))
+                            if (HotelInterfaceTools.RSSuccess(response).Equals("Success"))
                             {
                                 rateSucc = true;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rate.xml_" + i + ".xml");
@@ -235,7 +235,7 @@ namespace Spider {
                                 sendSucc = false;
                                 updateDataSucc = false;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rate.xml_" + i + ".xml");
-                                HotelInterfaceTools.WriteLog(restResult, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
+                                HotelInterfaceTools.WriteLog(response, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
 
                                 MessageBox.Show("Ein Problem beim Senden einer Nachricht ist aufgetreten. Versuchen sie es bitte zu einem späteren Zeitpunkt erneut. Wenn der Fehler weiterhin auftritt, dann wenden sie sich bitte an den Support. Folgende Aktualisierung war nicht erfolgreich: " + HotelInterfaceTools.XmlToCSV(tmp), "Hotel-Spider - Fehlermeldung!");
                             }
@@ -276,9 +276,9 @@ namespace Spider {
                         while (File.Exists(HotSpiderSettings.ifcPath + @"xml\Spider_Rest.xml_" + i + ".xml") & sendSucc)
                         {
                             data = SpiderRQ.HotelBookingRuleNotifRQString(HotSpiderSettings.ifcPath + @"\xml\Spider_Rest.xml_" + i + ".xml");
-                            string restResult = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelBookingRuleNotif.php");
+                            string response = HotelInterfaceTools.SendRQandGetRS(data, @"https://extranet.hotel-spider.com/shared/ota/2009A/OTA_HotelBookingRuleNotif.php");
 
-                            if (HotelInterfaceTools.RSSuccess(restResult).Equals("Success"))
+                            if (HotelInterfaceTools.RSSuccess(response).Equals("Success"))
                             {
                                 restSucc = true;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rest.xml_" + i + ".xml");
@@ -292,7 +292,7 @@ namespace Spider {
                                 sendSucc = false;
                                 updateDataSucc = false;
                                 string tmp = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rest.xml_" + i + ".xml");
-                                HotelInterfaceTools.WriteLog(restResult, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
+                                HotelInterfaceTools.WriteLog(response, "Ein Problem beim: " + i + ". XML-Request ist aufgetreten. Nicht gesendet: " + HotelInterfaceTools.XmlToCSV(tmp));
 
                                 MessageBox.Show("Ein Problem beim Senden einer Nachricht ist aufgetreten. Versuchen sie es bitte zu einem späteren Zeitpunkt erneut. Wenn der Fehler weiterhin auftritt, dann wenden sie sich bitte an den Support. Folgende Aktualisierung war nicht erfolgreich: " + HotelInterfaceTools.XmlToCSV(tmp), "Hotel-Spider - Fehlermeldung!");
                             }
