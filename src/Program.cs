@@ -75,18 +75,18 @@ namespace Spider {
 
                     HotelInterfaceTools.WriteLog("Zimmer werden gesperrt...");
 
-                    XElement panelData;
+                    XElement horesData;
                     if (HotSpiderSettings.oledb.Equals("T") && HotSpiderSettings.updates.Equals("T"))
                     {
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(invLockSql, "Room", "typecode", "actype", "actype"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(invLockSql, "Room", "typecode", "actype", "actype"));
                     }
                     else
                     {
                         HotelInterfaceTools.selectWhere("RoomLock");
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Room", "typecode", "actype", "actype"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Room", "typecode", "actype", "actype"));
                     }
 
-                    panelData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Lock.xml");
+                    horesData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Lock.xml");
                     data = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Lock.xml");
                     HotelInterfaceTools.WriteLog("Zu sperrende Zimmer: " + Environment.NewLine + HotelInterfaceTools.XmlToCSV(data));
                     HotelInterfaceTools.SplittXml(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Lock.xml", 5, "Rooms");
@@ -136,17 +136,17 @@ namespace Spider {
                     updateMsg = true;
                     HotelInterfaceTools.WriteLog("Kontingente werden aktualisiert...");
 
-                    XElement panelData;
+                    XElement horesData;
                     if (HotSpiderSettings.oledb.Equals("T") && HotSpiderSettings.updates.Equals("T"))
                     {
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(invSql, "Room", "typecode", "anz", "anz"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(invSql, "Room", "typecode", "anz", "anz"));
                     }
                     else {
                         HotelInterfaceTools.selectWhere("Room");
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Room", "typecode", "anz", "anz"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Room", "typecode", "anz", "anz"));
                     }
 
-                    panelData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Inv.xml");
+                    horesData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Inv.xml");
                     data = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Inv.xml");
                     HotelInterfaceTools.WriteLog("Zu aktuallisierende Kontingente: " + Environment.NewLine + HotelInterfaceTools.XmlToCSV(data));
                     HotelInterfaceTools.SplittXml(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Inv.xml", 5, "Rooms");
@@ -195,17 +195,17 @@ namespace Spider {
                     updateMsg = true;
                     HotelInterfaceTools.WriteLog("Preise werden aktualisiert...");
 
-                    XElement panelData;
+                    XElement horesData;
                     if (HotSpiderSettings.oledb.Equals("T") && HotSpiderSettings.updates.Equals("T"))
                     {
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(rateSql, "Rate", "typecode", "preiscode", "preisschicht"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(rateSql, "Rate", "typecode", "preiscode", "preisschicht"));
                     }
                     else {
                         HotelInterfaceTools.selectWhere("Rate");
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Rate", "typecode", "preiscode", "preisschicht"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Rate", "typecode", "preiscode", "preisschicht"));
                     }
 
-                    panelData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rate.xml");
+                    horesData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rate.xml");
                     data = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rate.xml");
                     data = data.Replace(',', '.');
                     File.WriteAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rate.xml", data);
@@ -255,17 +255,17 @@ namespace Spider {
                     updateMsg = true;
                     HotelInterfaceTools.WriteLog("Einschränkungen werden aktualisiert...");
 
-                    XElement panelData;
+                    XElement horesData;
                     if (HotSpiderSettings.oledb.Equals("T") && HotSpiderSettings.updates.Equals("T"))
                     {
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(restSql, "Restriction", "typecode", "preiscode", "preiscode"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadOleDbAsXML(restSql, "Restriction", "typecode", "preiscode", "preiscode"));
                     }
                     else {
                         HotelInterfaceTools.selectWhere("Restriction");
-                        panelData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Restriction", "typecode", "preiscode", "preiscode"));
+                        horesData = XElement.Parse(HotelInterfaceTools.ReadCsvAsXML("Restriction", "typecode", "preiscode", "preiscode"));
                     }
 
-                    panelData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rest.xml");
+                    horesData.Save(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rest.xml");
                     data = File.ReadAllText(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rest.xml");
                     HotelInterfaceTools.WriteLog("Zu aktuallisierende Einschränkungen: " + Environment.NewLine + HotelInterfaceTools.XmlToCSV(data));
                     HotelInterfaceTools.SplittXml(HotSpiderSettings.ifcPath + @"xml\HoRes_Data_Rest.xml", 5, "Restrictions");
