@@ -153,7 +153,6 @@ namespace Spider
 			String id_context = HotSpiderSettings.id_context;
 			String companyName = HotSpiderSettings.companyName;
 			String hotelCode = HotSpiderSettings.hotelCode;
-			String hotelName = HotSpiderSettings.hotelName;
 			String bookingChannel = HotSpiderSettings.bookingChannel;
 
 			// The room candidate list does not come from the settings; it is literal text in the
